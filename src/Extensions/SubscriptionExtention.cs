@@ -1,5 +1,4 @@
 using System.Reactive.Disposables;
-using Resto.Front.Api.SelmeLix.Exceptions;
 using Resto.Front.Api.SelmeLix.Services.CydarioAPI.Models;
 using Resto.Front.Api.SelmeLix.Services.GuestInfo;
 
@@ -11,7 +10,7 @@ internal static class SubscriptionExtention
     /// Resolving these builds the shared container on first use. The returned instances are thrown
     /// away, so only their constructors' side effects matter.
     /// </summary>
-    public static S Subscribe<S>(this S subscription) where S : CompositeDisposable
+    public static CompositeDisposable Subscribe(this CompositeDisposable subscription)
     {
         var container = DIContainer.Instance;
         _ = container.GetService<PaymentProcessor.CydarioPaymentProcessor>();
@@ -22,7 +21,7 @@ internal static class SubscriptionExtention
     /// <summary>
     /// Disposes the plugin's own subscriptions first, then the shared container and its host.
     /// </summary>
-    public static S Unsubscribe<S>(this S subscription) where S : CompositeDisposable
+    public static CompositeDisposable Unsubscribe(this CompositeDisposable subscription)
     {
         subscription.Dispose();
         DIContainer.Instance.Dispose();
