@@ -7,14 +7,14 @@ namespace Resto.Front.Api.SelmeLix.Extensions;
 internal static class SubscriptionExtention
 {
     /// <summary>
-    /// Resolving these builds the shared container on first use. The returned instances are thrown
-    /// away, so only their constructors' side effects matter.
+    /// Building the shared container on first use starts its hosted services. The payment
+    /// processor built here is registered with the host, and Unsubscribe removes it.
     /// </summary>
     public static CompositeDisposable Subscribe(this CompositeDisposable subscription)
     {
         var container = DIContainer.Instance;
-        _ = container.GetService<PaymentProcessor.CydarioPaymentProcessor>();
-        _ = container.GetService<Services.InfoButton.InfoButton>();
+        var paymentProcessor = container.GetService<PaymentProcessor.CydarioPaymentProcessor>();
+        subscription.Add(PluginContext.Operations.RegisterPaymentSystem(paymentProcessor));
         return subscription;
     }
 

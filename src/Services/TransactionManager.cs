@@ -51,7 +51,8 @@ internal class TransactionManager : BackgroundService
                     // rejected transactions are not retried.
                     transaction.IsSent = true;
                     transaction.IsSuccess = result.IsSuccess;
-                    PluginContext.Operations.AddErrorMessage(Language.TransactionRetryFailed, nameof(TransactionManager), TimeSpan.FromSeconds(15));
+                    if (!result.IsSuccess)
+                        PluginContext.Operations.AddErrorMessage(Language.TransactionRetryFailed, nameof(TransactionManager), TimeSpan.FromSeconds(15));
                     PluginLog.DebugInfo(PluginContext.Log, $"Transaction send. Success: {transaction.IsSuccess}");
                 }
                 catch (ExternalOperationFailedException)
