@@ -79,10 +79,15 @@ public sealed class PluginFixture : IDisposable
         Assert.True(condition());
     }
 
+    /// <summary>
+    /// Unloading is the last step of the one load, so it is checked here: a failure fails the run.
+    /// </summary>
     public void Dispose()
     {
         plugin.Dispose();
         Loyalty.Dispose();
+        Assert.Empty(Host.Buttons);
+        Assert.Empty(Host.PaymentSystems);
     }
 }
 
