@@ -54,7 +54,8 @@ namespace Resto.Front.Api
             var order = new Order(Orders.Count + 1, table is null ? new List<ITable>() : new List<ITable> { GetTable(table.Value) }, sum, originName);
             if (card != null)
                 order.ExternalData[LoyaltyCardKey] = card;
-            Orders.Add(order);
+            lock (sync)
+                Orders.Add(order);
             Output.WriteLine($"order {order.Number}: table {table?.ToString() ?? "none"}, sum {sum}");
             Perform(() => orderChanged.OnNext(new EntityChangedEventArgs<IOrder>(order, EntityEventType.Created)));
             return order;
