@@ -9,7 +9,7 @@ using Resto.Front.Api;
 var host = new InMemoryHost(Console.In, Console.Out, Path.Combine(AppContext.BaseDirectory, "FrontHost.log"));
 var plugin = new Resto.Front.Api.SelmeLix.SelmeLix();
 Console.WriteLine($"buttons: {host.Buttons.Count}, payment systems: {string.Join(", ", host.PaymentSystems.ConvertAll(p => p.PaymentSystemName))}");
-Console.WriteLine("commands: order <table> <sum> [card] | orderbutton <order> | paymentscreen <order> | paybutton <order> | add <order> loyalty|cash | close <order> | quit");
+Console.WriteLine("commands: order <table|-> <sum> [card] | orderbutton <order> | paymentscreen <order> | paybutton <order> | add <order> loyalty|cash | close <order> | quit");
 string line;
 while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
 {
@@ -21,7 +21,7 @@ while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
     switch (words[0])
     {
         case "order" when words.Length >= 3:
-            host.CreateOrder(int.Parse(words[1]), decimal.Parse(words[2], CultureInfo.InvariantCulture), words.Length > 3 ? words[3] : null);
+            host.CreateOrder(words[1] == "-" ? null : int.Parse(words[1]), decimal.Parse(words[2], CultureInfo.InvariantCulture), words.Length > 3 ? words[3] : null);
             break;
         case "orderbutton" when order != null:
             host.ClickOrderButton(order);
