@@ -56,6 +56,15 @@ public class PluginTests
         Assert.False(fixture.PaymentButton.IsChecked);
         host.NavigateToPaymentScreen(order);
         Assert.True(fixture.PaymentButton.IsChecked);
+
+        var noTable = fixture.Act("", () =>
+        {
+            var delivery = host.CreateOrder(null, 10);
+            host.NavigateToPaymentScreen(delivery);
+            host.ClickPaymentButton(delivery);
+        });
+        Assert.DoesNotContain("ERROR", noTable);
+        Assert.False(fixture.PaymentButton.IsChecked);
     }
 
     [Fact]

@@ -8,13 +8,15 @@ internal static class SubscriptionExtention
 {
     /// <summary>
     /// Building the shared container on first use starts its hosted services. The payment
-    /// processor built here is registered with the host, and Unsubscribe removes it.
+    /// processor built here is registered with the host, and Unsubscribe removes it and ends its
+    /// cheque subscription.
     /// </summary>
     public static CompositeDisposable Subscribe(this CompositeDisposable subscription)
     {
         var container = DIContainer.Instance;
         var paymentProcessor = container.GetService<PaymentProcessor.CydarioPaymentProcessor>();
         subscription.Add(PluginContext.Operations.RegisterPaymentSystem(paymentProcessor));
+        subscription.Add(paymentProcessor);
         return subscription;
     }
 

@@ -24,7 +24,7 @@ namespace Resto.Front.Api.SelmeLix.PaymentProcessor
     /// Pays with loyalty points for the guest linked to the order's first table. It also reports
     /// orders paid by other means when the cheque is printed.
     /// </summary>
-    internal class CydarioPaymentProcessor : IPaymentProcessor
+    internal class CydarioPaymentProcessor : IPaymentProcessor, IDisposable
     {
         public string PaymentSystemKey => "CydarioLoyalty";
 
@@ -33,6 +33,7 @@ namespace Resto.Front.Api.SelmeLix.PaymentProcessor
         private readonly IGuestInfoManager _guestInfoManager;
         private readonly ICydarioApi _cydarioApi;
         private readonly IRequestFactory _requestFactory;
+        private readonly IDisposable _beforeDoChequeSubscription;
 
         public CydarioPaymentProcessor(IGuestInfoManager guestInfoManager,
             ICydarioApi cydarioApi,
@@ -42,9 +43,13 @@ namespace Resto.Front.Api.SelmeLix.PaymentProcessor
             _cydarioApi = cydarioApi;
             _requestFactory = requestFactory;
 
-            // Every cheque passes through BeforeDoChequeCallback for as long as this subscription
-            // lives.
-            PluginContext.Notifications.BeforeDoCheque.Subscribe(BeforeDoChequeCallback);
+            // Every cheque passes through BeforeDoChequeCallback until Dispose ends this subscription.
+            _beforeDoChequeSubscription = PluginContext.Notifications.BeforeDoCheque.Subscribe(BeforeDoChequeCallback);
+        }
+
+        public void Dispose()
+        {
+            _beforeDoChequeSubscription.Dispose();
         }
 
         public bool CanPaySilently(decimal sum, Guid? orderId, Guid paymentTypeId, IPaymentDataContext context)

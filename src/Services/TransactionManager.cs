@@ -70,7 +70,9 @@ internal class TransactionManager : BackgroundService
                 }
 
             }
-            await Task.Delay(_settingsService.SendTransactionRetryTimeout);
+            // Unloading cancels stoppingToken and ends the wait at once; WhenAny does not throw,
+            // so the loop then ends by its condition.
+            await Task.WhenAny(Task.Delay(_settingsService.SendTransactionRetryTimeout, stoppingToken));
         }
         PluginLog.FinishMethod(PluginContext.Log);
     }

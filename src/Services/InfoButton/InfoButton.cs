@@ -52,7 +52,7 @@ internal sealed class InfoButton : IHostedService, IDisposable
         subscriptions.Add(_orderScreenButton);
 
         subscriptions.Add(PluginContext.Notifications.NavigatingToPaymentScreen
-            .Subscribe((p) => UpdateChecked(p.Item1.Tables.FirstOrDefault().Id)));
+            .Subscribe((p) => UpdateChecked(GetTabelId(p.Item1))));
         subscriptions.Add(PluginContext.Notifications.OrderChanged.Subscribe(OnOrderChanged));
         return this;
     }
@@ -87,6 +87,9 @@ internal sealed class InfoButton : IHostedService, IDisposable
     {
         PluginLog.StartMethod(PluginContext.Log);
         var tableId = GetTabelId(order);
+        // An order with no table has no guest: the payment refuses it too.
+        if (tableId == Guid.Empty)
+            return;
 
         var qrHash = GetGuestQrFromExtData(order);
 
@@ -157,8 +160,9 @@ internal sealed class InfoButton : IHostedService, IDisposable
 
     private static Guid GetTabelId(IOrder order)
     {
-        // Only the order's first table is used as the cache key.
-        return order.Tables.FirstOrDefault().Id;
+        // Only the order's first table is used as the cache key; an order with no table gives
+        // Guid.Empty, under which no guest is cached.
+        return order.Tables.FirstOrDefault()?.Id ?? Guid.Empty;
     }
     private string GetGuestQrFromExtData(IOrder order)
     {
