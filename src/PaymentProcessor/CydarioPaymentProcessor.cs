@@ -79,7 +79,7 @@ namespace Resto.Front.Api.SelmeLix.PaymentProcessor
                 var result = _cydarioApi.SendTransaction(request);
                 // A reply without success status aborts the payment with PaymentFailed. That
                 // exception is not caught below, so nothing is stored for retry.
-                if (!result.IsSuccess == true)
+                if (!result.IsSuccess)
                 {
                     throw new PaymentActionFailedException(PaymentFailed);
                 }
@@ -170,8 +170,8 @@ namespace Resto.Front.Api.SelmeLix.PaymentProcessor
 
             // Payment types are matched by display name, not by key. When the order already holds
             // a points payment, Pay has sent the report, so it is not sent twice.
-            var paymentItem = actionArgs.payments.Any(p => p.Type.Name == PaymentSystemName);
-            if (paymentItem == true)
+            var hasLoyaltyPayment = actionArgs.payments.Any(p => p.Type.Name == PaymentSystemName);
+            if (hasLoyaltyPayment)
             {
                 return;
             }
