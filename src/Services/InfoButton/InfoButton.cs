@@ -144,10 +144,10 @@ internal sealed class InfoButton : IHostedService, IDisposable
     /// The cache wins over the passed hash. A table that already has a guest keeps that guest even
     /// when a different hash is supplied.
     /// </summary>
-    private GuestData? TryGetGuestInfo(string qrHash, Guid tableId)
+    private GuestData TryGetGuestInfo(string qrHash, Guid tableId)
     {
         PluginLog.StartMethod(PluginContext.Log);
-        GuestData? guestInfo = _guestInfoManager.GetGuestInfo(tableId);
+        GuestData guestInfo = _guestInfoManager.GetGuestInfo(tableId);
         if (guestInfo is null)
         {
             if (string.IsNullOrEmpty(qrHash))
