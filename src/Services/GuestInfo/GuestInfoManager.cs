@@ -16,7 +16,7 @@ internal class GuestInfoManager : IGuestInfoManager
     /// Holds one cached guest per table. A later lookup for the same table replaces the earlier
     /// entry.
     /// </summary>
-    private readonly Dictionary<Guid, GuestData> GuestInfo = new();
+    private readonly Dictionary<Guid, GuestData> _guestInfo = new();
 
     public GuestInfoManager(ICydarioApi cydarioApi, IRequestFactory requestFactory)
     {
@@ -39,7 +39,7 @@ internal class GuestInfoManager : IGuestInfoManager
         if (result != null)
         {
             var guestData = new GuestData(qrHash, result);
-            GuestInfo[tableId] = guestData;
+            _guestInfo[tableId] = guestData;
             PluginLog.FinishMethod(PluginContext.Log);
             return guestData;
         }
@@ -52,13 +52,13 @@ internal class GuestInfoManager : IGuestInfoManager
     /// </summary>
     public GuestData GetGuestInfo(Guid tableId)
     {
-        GuestInfo.TryGetValue(tableId, out var result);
+        _guestInfo.TryGetValue(tableId, out var result);
         return result;
     }
 
     public void RemoveGuest(Guid TableId)
     {
-        GuestInfo.Remove(TableId);
+        _guestInfo.Remove(TableId);
     }
 
     /// <summary>
